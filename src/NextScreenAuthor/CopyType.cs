@@ -1,0 +1,7 @@
+namespace Ralvanex.NextScreen.NextScreenAuthor
+{
+    public enum CopyType
+    {
+        Normal, Week, Month, Year
+    }
+}

@@ -1,0 +1,13 @@
+namespace Ralvanex.NextScreen
+{
+    public enum UploadStatus
+    {
+        none,
+        uploadready,
+        uploadstart,
+        uploadding,
+        uploadend,
+        uploadabort,
+        copying
+    }
+}
