@@ -201,7 +201,7 @@ namespace Ralvanex.NextScreen
             else if(this.auth) 
             {
                 label_Header1.Text = "※現在は製品版のライセンスキーを使用しています。";
-                if (this.app == LicenseKey.NextScreenApp.NsEditor)
+                if (this.app == LicenseKey.NextScreenApp.Editor)
                 {
                     label_Header1.Text += string.Format("({0} Edition)", System.Enum.GetName(typeof(NextScreenDefine.Grades), grade));
                 }
@@ -211,7 +211,7 @@ namespace Ralvanex.NextScreen
             //マルチチャンネルエディタ以外ではウインドウサイズを変更する
             if (this.grade == NextScreenDefine.Grades.MultiChannel)
             {
-                if (this.app == LicenseKey.NextScreenApp.NsEditor)
+                if (this.app == LicenseKey.NextScreenApp.Editor)
                 {
                     if (this.auth)
                     {
@@ -722,7 +722,7 @@ namespace Ralvanex.NextScreen
                 }
                 else
                 {
-                    if(key.NsApp == LicenseKey.NextScreenApp.NsEditor)
+                    if(key.NsApp == LicenseKey.NextScreenApp.Editor)
                     {
                         key.RemoveMainKey();
                         if(oldTrial)
@@ -1007,7 +1007,7 @@ namespace Ralvanex.NextScreen
                 {
                     panel.BackgroundImage = global::Ralvanex.NextScreen.Properties.Resources.CheckStatus_OK;
                     label.Text = "このラインセンスキーは登録できます。";
-                    if (this.app == LicenseKey.NextScreenApp.NsEditor)
+                    if (this.app == LicenseKey.NextScreenApp.Editor)
                     {
                         label.Text += string.Format("({0} Edition)", System.Enum.GetName(typeof(NextScreenDefine.Grades), this.key.Grade));
                     }
@@ -1097,7 +1097,7 @@ namespace Ralvanex.NextScreen
                 return false;
             }
 
-            string targetName = (this.app== LicenseKey.NextScreenApp.NsEditor) ? "NsEditor" : "NsViewer";
+            string targetName = (this.app== LicenseKey.NextScreenApp.Editor) ? "NsEditor" : "NsViewer";
 
             try
             {
@@ -1154,7 +1154,7 @@ namespace Ralvanex.NextScreen
                     return false;
                 }
                 int[] statuses = this.GetSepalatedKeyNumber(splstrs[1]);
-                if (this.app == LicenseKey.NextScreenApp.NsEditor && statuses[0] == 1)
+                if (this.app == LicenseKey.NextScreenApp.Editor && statuses[0] == 1)
                 {
                     isTraial = (statuses[3] == 1) ? true : false;
                     if (statuses[1] == 5)

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Xml;
 
 using Ralvanex.NextScreen.NextScreenAuthor;
-using Ralvanex.NextScreen.NextScreenAuthor.Control.Element;
 
 namespace Ralvanex.NextScreen {
 	public class Utilities {
