@@ -283,6 +283,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				preload = string.Compare(nav.GetAttribute("Preload", ""), "false", true) == 0 ? false : true;
 
 				locFind = true;
+				parameters = null;
 				if (nav.HasChildren)
 				{
 					GetParametersFromNodes(nav);

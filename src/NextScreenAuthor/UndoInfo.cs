@@ -31,6 +31,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     this.type = ObjectTypes.ScheduleInfo;
                     break;
                 case ObjectTypes.ChannelInfo:
+                    preservedObject = obj;
                     this.type = ObjectTypes.ChannelInfo;
                     break;
                 default:
