@@ -81,3 +81,25 @@ namespace Ralvanex.NextScreen.Tests
 		}
 	}
 }
+
+namespace Ralvanex.NextScreen.Tests
+{
+	/// <summary>Removes the licence key files and trial dates of the editor and viewer, before and after a test.</summary>
+	public sealed class CleanLicence : IDisposable
+	{
+		public CleanLicence()
+		{
+			Dispose();
+		}
+
+		public void Dispose()
+		{
+			foreach (string app in new string[] { "Editor", "Viewer" })
+			{
+				string dir = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Ralvanex", "NextScreen", app);
+				if (Directory.Exists(dir)) Directory.Delete(dir, true);
+				Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\Ralvanex\NextScreen\" + app + @"\Init", false);
+			}
+		}
+	}
+}
