@@ -54,20 +54,12 @@ namespace Ralvanex.NextScreen.Tests
 					Assert.True(dialog.IsTraial);
 				}
 
-				bool shown = false;
-				using (Timer closer = Modal.Answer(delegate
-				{
-					foreach (Form form in Application.OpenForms)
-					{
-						if (form is CheckLicenseKey) { shown = true; form.Close(); return true; }
-					}
-					return false;
-				}))
+				using (Timer closer = Modal.Close(form => form is CheckLicenseKey))
 				using (CheckLicenseKey next = new CheckLicenseKey(LicenseKey.NextScreenApp.Viewer, true))
 				{
 					Assert.True(next.DoCheck());
+					Assert.True(closer.Enabled, "the dialog was shown");
 				}
-				Assert.False(shown);
 			}
 		}
 

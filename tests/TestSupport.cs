@@ -63,14 +63,14 @@ namespace Ralvanex.NextScreen.Tests
 			return timer;
 		}
 
-		/// <summary>Closes the next message box that opens.</summary>
-		public static Timer CloseMessageBox()
+		/// <summary>Closes the next open form that matches; the timer stops once it has closed one.</summary>
+		public static Timer Close(Predicate<Form> which)
 		{
 			return Answer(delegate
 			{
 				foreach (Form form in Application.OpenForms)
 				{
-					if (form.GetType().Name.IndexOf("MessageBox", StringComparison.Ordinal) >= 0)
+					if (which(form))
 					{
 						form.Close();
 						return true;
@@ -78,6 +78,12 @@ namespace Ralvanex.NextScreen.Tests
 				}
 				return false;
 			});
+		}
+
+		/// <summary>Closes the next message box that opens.</summary>
+		public static Timer CloseMessageBox()
+		{
+			return Close(form => form.GetType().Name.IndexOf("MessageBox", StringComparison.Ordinal) >= 0);
 		}
 	}
 }
