@@ -376,11 +376,12 @@ namespace Ralvanex.NextScreen
 			}
 			if (effectFlag)
 			{
+				if (currentImage != null) currentImage.Dispose();
 				currentImage = new Bitmap(destRect.Width, destRect.Height);
 				Graphics g = Graphics.FromImage(currentImage);
 
 				//以前の画像の描画
-				g.DrawImage(imageUnder, destRect);
+				g.DrawImage(imageUnder, new Rectangle(Point.Empty, destRect.Size));
 
 				//新しい画像の描画
 				Bitmap newImage = new Bitmap(imageAbove);
@@ -389,18 +390,19 @@ namespace Ralvanex.NextScreen
 				ia.SetColorMatrix(cm);
 				g.DrawImage(
 					newImage,
-					destRect,
+					new Rectangle(Point.Empty, destRect.Size),
 					0, 0, newImage.Width, newImage.Height,
 					GraphicsUnit.Pixel,
 					ia);
 
 				g.Dispose();
 				ia.Dispose();
+				newImage.Dispose();
 				return true;
 			}
 			else
 			{
-				currentImage.Dispose();
+				if (currentImage != null) currentImage.Dispose();
 				return false;
 			}
 		}
@@ -417,7 +419,7 @@ namespace Ralvanex.NextScreen
 			int width = destRect.Width;
 			int height = destRect.Height;
 
-			int lineHeight = (int)(height / blLine);
+			int lineHeight = Math.Max(1, height / blLine);
 			int drawImageHeight;
 
 			Rectangle rectangle;
@@ -432,6 +434,7 @@ namespace Ralvanex.NextScreen
 			if (!timer.IsWaitting())
 			{
 				effectFlag = false;
+				oldImageClipRegion.Dispose();
 				return false;
 			}
 
@@ -471,24 +474,27 @@ namespace Ralvanex.NextScreen
 
 			if (effectFlag)
 			{
+				if (currentImage != null) currentImage.Dispose();
 				currentImage = new Bitmap(destRect.Width, destRect.Height);
 				Graphics g = Graphics.FromImage(currentImage);
 
 				//以前の画像の描画
-				g.DrawImage(imageUnder, destRect);
+				g.DrawImage(imageUnder, new Rectangle(Point.Empty, destRect.Size));
 
 				//2枚目を上書きで描画する
 				Bitmap newImage = new Bitmap(imageAbove);
 				g.SetClip(oldImageClipRegion, CombineMode.Replace);
-				g.DrawImage(newImage, destRect);
+				g.DrawImage(newImage, new Rectangle(Point.Empty, destRect.Size));
 
 				g.Dispose();
+				newImage.Dispose();
+				oldImageClipRegion.Dispose();
 				return true;
 			}
 			else
 			{
 				oldImageClipRegion.Dispose();
-				currentImage.Dispose();
+				if (currentImage != null) currentImage.Dispose();
 				return false;
 			}
 		}
@@ -517,11 +523,12 @@ namespace Ralvanex.NextScreen
 			currentX = (int)(tempCurrentX);
 			currentX = (currentX < destRect.Width) ? currentX : destRect.Width;
 
+			if (currentImage != null) currentImage.Dispose();
 			currentImage = new Bitmap(destRect.Width, destRect.Height);
 			Graphics g = Graphics.FromImage(currentImage);
 
 			//1枚目を描画
-			g.DrawImage(imageUnder, destRect);
+			g.DrawImage(imageUnder, new Rectangle(Point.Empty, destRect.Size));
 			Rectangle coverRect = new Rectangle(0, 0, destRect.Width, destRect.Height);
 
 			coverRect.X = currentX;
@@ -538,7 +545,7 @@ namespace Ralvanex.NextScreen
 			oldImageClipRegion.Exclude(coverRect);
 
 			g.SetClip(oldImageClipRegion, CombineMode.Replace);
-			g.DrawImage(imageEnd, destRect);
+			g.DrawImage(imageEnd, new Rectangle(Point.Empty, destRect.Size));
 
 			g.Dispose();
 			oldImageClipRegion.Dispose();

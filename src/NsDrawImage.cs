@@ -65,6 +65,8 @@ namespace Ralvanex.NextScreen {
                 return;
             }
             this.Constractor2(mainImage, mainDuration, destGraphics, destRect);
+            /* 読み込んだ画像は大きさを合わせた画像に置き換わったので開放 */
+            if (this.mainImage != mainImage) mainImage.Dispose();
         }
         /// <summary>
         /// メインイメージのみ入力するコンストラクタです。
@@ -126,6 +128,10 @@ namespace Ralvanex.NextScreen {
         /// ビットブリット初期化メソッド
         /// </summary>
         private void InitillizeBitBlt() {
+            if (this.offScreenBmp != null && this.offScreenBmp.Size != destRect.Size) {
+                this.offScreenBmp.Dispose();
+                this.offScreenBmp = null;
+            }
             if (this.offScreenBmp == null)
                 this.offScreenBmp = new System.Drawing.Bitmap(destRect.Width, destRect.Height);
         }
@@ -136,11 +142,12 @@ namespace Ralvanex.NextScreen {
             IntPtr WndDC = destGraphics.GetHdc();
             IntPtr MemDC = WinGDI.CreateCompatibleDC(WndDC);
             IntPtr hBmp = offScreenBmp.GetHbitmap();
-            WinGDI.SelectObject(MemDC, hBmp);
+            IntPtr oldBmp = WinGDI.SelectObject(MemDC, hBmp);
 
-            WinGDI.BitBlt(WndDC, 0, 0, destRect.Width, destRect.Height, MemDC, 0, 0, 0x00CC0020u /* SRCCOPY */);
+            WinGDI.BitBlt(WndDC, destRect.X, destRect.Y, destRect.Width, destRect.Height, MemDC, 0, 0, 0x00CC0020u /* SRCCOPY */);
             destGraphics.ReleaseHdc(WndDC);
 
+            WinGDI.SelectObject(MemDC, oldBmp);
             WinGDI.DeleteObject(hBmp);
             WinGDI.DeleteDC(MemDC);
         }
@@ -229,7 +236,7 @@ namespace Ralvanex.NextScreen {
                     /* 画像書き込み先 */
                     g = System.Drawing.Graphics.FromImage(this.offScreenBmp);
                     /* 画像を書き込み先に描画 */
-                    g.DrawImage(image, destRect);
+                    g.DrawImage(image, new System.Drawing.Rectangle(System.Drawing.Point.Empty, destRect.Size));
                     /* ビットブリットを実行 */
                     this.DrawByBitBlt();
                     /* 終了 */
@@ -443,7 +450,12 @@ namespace Ralvanex.NextScreen {
                 this.outImage = this.GetImageFromFile(outImagePath, destRect);
 
             /* メインのイメージ系の情報を渡して終了 */
+            System.Drawing.Image[] loadedImages = { this.inImage, this.mainImage, this.outImage };
             this.Constractor1(this.inImage, this.mainImage, this.outImage, transInType, transOutType, inDuration, mainDuration, outDuration, destGraphics, destRect);
+            /* 読み込んだ画像は大きさを合わせた画像に置き換わったので開放 */
+            foreach (System.Drawing.Image loaded in loadedImages) {
+                if (loaded != null && loaded != this.inImage && loaded != this.mainImage && loaded != this.outImage) loaded.Dispose();
+            }
         }
         /// <summary>
         /// フルイメージ入力コンストラクタ
@@ -520,6 +532,7 @@ namespace Ralvanex.NextScreen {
                 g.FillRectangle(brush, 0, 0, 320, 240);
                 this.inImage = bitmap;
                 g.Dispose();
+                brush.Dispose();
             }
             //エフェクトの設定
             this.inEffectImage.ImageStart = this.inImage;
@@ -563,6 +576,7 @@ namespace Ralvanex.NextScreen {
                 g.FillRectangle(brush, 0, 0, 320, 240);
                 this.outImage = bitmap;
                 g.Dispose();
+                brush.Dispose();
             }
             //エフェクトの設定
             this.outEffectImage.ImageStart = this.mainImage;
@@ -623,11 +637,12 @@ namespace Ralvanex.NextScreen {
                 bool faildFlag = false;
                 for (int i = 0; i < RetryCount; i++) {
                     try {
-                        fso = new System.IO.FileStream(imagePath, System.IO.FileMode.Open);
+                        fso = new System.IO.FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         System.Drawing.Image srcImage = System.Drawing.Image.FromStream(fso);
+                        retImage = ResizeImage(srcImage, rect);
+                        if (retImage != srcImage) srcImage.Dispose();
                         fso.Close();
                         fso = null;
-                        retImage = ResizeImage(srcImage, rect);
                         faildFlag = false;
                         break;
                     } catch (Exception ex) {
@@ -670,8 +685,8 @@ namespace Ralvanex.NextScreen {
 			if (System.IO.File.Exists(imagePath)) {
                 System.IO.FileStream fso = null;
                 try {
-                    fso = new System.IO.FileStream(imagePath, System.IO.FileMode.Open);
-                    retImage = System.Drawing.Image.FromStream(fso);
+                    fso = new System.IO.FileStream(imagePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                    using (System.Drawing.Image srcImage = System.Drawing.Image.FromStream(fso)) retImage = new System.Drawing.Bitmap(srcImage);
                     fso.Close();
                 } catch {
                     retImage = null;
@@ -702,7 +717,7 @@ namespace Ralvanex.NextScreen {
             try {
                 System.Drawing.Image newImg = new System.Drawing.Bitmap(rect.Width, rect.Height);
                 System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(newImg);
-                g.DrawImage(img, rect);
+                g.DrawImage(img, new System.Drawing.Rectangle(System.Drawing.Point.Empty, rect.Size));
                 g.Dispose();
                 return newImg;
             } catch {
@@ -741,6 +756,10 @@ namespace Ralvanex.NextScreen {
             if (outEffectImage != null) {
                 outEffectImage.Dispose();
                 outEffectImage = null;
+            }
+            if (offScreenBmp != null) {
+                offScreenBmp.Dispose();
+                offScreenBmp = null;
             }
         }
     }

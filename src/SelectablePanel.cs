@@ -189,6 +189,7 @@ namespace Ralvanex.NextScreen
 
                 // グラデーションを施したRectangleを描く。
                 gr.FillRectangle(gb, new Rectangle(left, 0, width, height));
+                gb.Dispose();
             }
         }
 
