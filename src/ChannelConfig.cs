@@ -180,12 +180,12 @@ namespace Ralvanex.NextScreen {
 						}
 						Config.UploadInfo di = config.GetUploadInfoById( id );
 						if ( ! Config.UploadInfo.IsMatch( di, Config.UploadInfo.Empty ) ) {
+							// 上限を超えた配信先は取らずに、チャネルの終端まで読み進める
+							if ( limit > 0 && cnt >= limit ) {
+								continue;
+							}
 							cd.Destination.Add( di );
 							cnt++;
-
-							if ( limit > 0 && cnt > limit ) {
-								return true;
-							}
 						}
 					}
 				}

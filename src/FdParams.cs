@@ -65,7 +65,7 @@ namespace Ralvanex.NextScreen
             char[] l_divKey = { ':' };
             for (int n = 0; n < l_paramLines.Length; n++)
             {
-                string[] keys = l_paramLines[n].Split(l_divKey, StringSplitOptions.RemoveEmptyEntries);
+                string[] keys = l_paramLines[n].Split(l_divKey, 2, StringSplitOptions.RemoveEmptyEntries);
                 if (keys.Length >= 2)
                 {
                     try

@@ -52,7 +52,7 @@ namespace Ralvanex.NextScreen
 					case 67:
 						errorMessage1 = "コンピュータ名または共有名が間違っています。";
 						break;
-					case 1219:
+					case 1326:
 						errorMessage1 = "ユーザー名またはパスワードが間違っています。";
 						break;
 					case 1312:

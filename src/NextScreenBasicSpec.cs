@@ -80,6 +80,7 @@ namespace Ralvanex.NextScreen
 				return false;
 			}
 
+			result = false;
 			do
 			{
 				if (navigator.LocalName == "basicspec")

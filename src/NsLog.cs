@@ -53,7 +53,7 @@ namespace Ralvanex.NextScreen
 		public NsLog(string logFile, int logTerm)
 		{
 			string logDir = Path.GetDirectoryName(logFile);
-			if (!Directory.Exists(logDir))
+			if (logDir != "" && !Directory.Exists(logDir))
 			{
 				if (File.Exists(logDir)) File.Delete(logDir);
 				Directory.CreateDirectory(logDir);
@@ -162,13 +162,16 @@ namespace Ralvanex.NextScreen
 			string fileName = Path.GetFileNameWithoutExtension(fi.FullName);
 			string extension = fi.Extension;
 			FileInfo[] fis = di.GetFiles(fileName + "_*" + extension);
-			for (int i = 0; i < fis.Length - 1; i++)
+			for (int pass = 1; pass < fis.Length; pass++)
 			{
-				if (fis[i].Name.CompareTo(fis[i + 1].Name) > 0)
+				for (int i = 0; i < fis.Length - pass; i++)
 				{
-					FileInfo temp = fis[i];
-					fis[i] = fis[i + 1];
-					fis[i + 1] = temp;
+					if (fis[i].Name.CompareTo(fis[i + 1].Name) > 0)
+					{
+						FileInfo temp = fis[i];
+						fis[i] = fis[i + 1];
+						fis[i + 1] = temp;
+					}
 				}
 			}
 
@@ -214,59 +217,62 @@ namespace Ralvanex.NextScreen
 		/// <returns>正常に終了したら true</returns>
 		public bool DeleteOldLog()
 		{
-			errorMessage = "";
-			DateTime n = DateTime.Now;
-			DateTime now = new DateTime(n.Year, n.Month, n.Day, 0, 0, 0);
-
-			StreamReader str = null;
-			string newLogString = "";
-			string line = "";
-			try
+			lock (lockObject)
 			{
-				str = new StreamReader(logFile, System.Text.Encoding.UTF8);
-				while ((line = str.ReadLine()) != null)
+				errorMessage = "";
+				DateTime n = DateTime.Now;
+				DateTime now = new DateTime(n.Year, n.Month, n.Day, 0, 0, 0);
+
+				StreamReader str = null;
+				string newLogString = "";
+				string line = "";
+				try
 				{
-					string[] items = line.Split(new char[] { ' ' });
-					DateTime date;
-					if (DateTime.TryParse(items[0], out date))
+					str = new StreamReader(logFile, System.Text.Encoding.UTF8);
+					while ((line = str.ReadLine()) != null)
 					{
-						if (now.CompareTo(date.AddDays(logTerm)) <= 0)
+						string[] items = line.Split(new char[] { ' ' });
+						DateTime date;
+						if (DateTime.TryParse(items[0], out date))
 						{
-							newLogString += line + "\r\n";
+							if (now.CompareTo(date.AddDays(logTerm)) <= 0)
+							{
+								newLogString += line + "\r\n";
+							}
 						}
 					}
 				}
-			}
-			catch (Exception e)
-			{
-				errorMessage = e.Message;
-				return false;
-			}
-			finally
-			{
-				if (str != null) str.Close();
-			}
+				catch (Exception e)
+				{
+					errorMessage = e.Message;
+					return false;
+				}
+				finally
+				{
+					if (str != null) str.Close();
+				}
 
-			//ログファイル出力
-			StreamWriter sw = null;
-			try
-			{
-				sw = new StreamWriter(logFile, false, Encoding.UTF8);
-				sw.Write(newLogString);
-				sw.Flush();
-			}
-			catch (Exception e)
-			{
-				errorMessage = e.Message;
-				return false;
-			}
-			finally
-			{
-				if (sw != null) sw.Close();
-			}
+				//ログファイル出力
+				StreamWriter sw = null;
+				try
+				{
+					sw = new StreamWriter(logFile, false, Encoding.UTF8);
+					sw.Write(newLogString);
+					sw.Flush();
+				}
+				catch (Exception e)
+				{
+					errorMessage = e.Message;
+					return false;
+				}
+				finally
+				{
+					if (sw != null) sw.Close();
+				}
 
-			lastDailyProcDateTime = n;
-			return true;
+				lastDailyProcDateTime = n;
+				return true;
+			}
 		}
 
 		private string GetStringFromTypes(Types type)

@@ -14,9 +14,8 @@ namespace Ralvanex.NextScreen
 
 		public static int GetTimeLongMinNow()
 		{
-			// The short time format is split at the colon: a short time of 13:45 gives 13 * 60 +
-			// 45 = 825.
-			string nowTime = string.Format("{0:t}", DateTime.Now);
+			// The 24-hour time is split at the colon: 13:45 gives 13 * 60 + 45 = 825.
+			string nowTime = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:HH:mm}", DateTime.Now);
 			char[] seplators = {':'};
 			string[] items = nowTime.Split(seplators);
 			int hour = int.Parse(items[0]);
@@ -48,7 +47,7 @@ namespace Ralvanex.NextScreen
 			if (mat.Success == true)
 			{
 				char[] seplators = { '-' };
-				string[] items = dateType.Split(seplators);
+				string[] items = mat.Value.Split(seplators);
 				try
 				{
 					int year = int.Parse(items[0]);

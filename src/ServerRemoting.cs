@@ -31,8 +31,7 @@ namespace Ralvanex.NextScreen
         /// </summary>
         public string GetClientMessage()
         {
-            string message = clientMessage;
-            clientMessage = "!EMPTY!";
+            string message = System.Threading.Interlocked.Exchange(ref clientMessage, "!EMPTY!");
 
             return message;
         }
@@ -51,8 +50,7 @@ namespace Ralvanex.NextScreen
         /// </summary>
         public string GetServerMessage()
         {
-            string message = serverMessage;
-            serverMessage = "!EMPTY!";
+            string message = System.Threading.Interlocked.Exchange(ref serverMessage, "!EMPTY!");
 
             return message;
         }

@@ -16,8 +16,9 @@ namespace Ralvanex.NextScreen
         //待機状態か調べます。
         public bool IsWaitting()
         {
-            // Before WaitTick is ever set, endTick is 0.
-            if (this.endTick > Environment.TickCount)
+            // Before WaitTick is ever set, waitTick is 0. The elapsed ticks are taken as a difference,
+            // so the wait holds when the tick counter wraps to negative.
+            if (this.waitTick > 0 && unchecked(Environment.TickCount - this.startTick) < this.waitTick)
             {
                 return true;
             }

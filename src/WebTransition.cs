@@ -135,7 +135,7 @@ namespace Ralvanex.NextScreen
 			}
 
 			//新しいページのパスを作る
-			transFileName = orgFile.Name.Replace(orgFile.Extension, transExtention);
+			transFileName = Path.GetFileNameWithoutExtension(orgFile.Name) + transExtention;
 			transFilePath = webTempDir + "\\" + transFileName;
 
 			//ENUMに指定した効果かどうかチェック
@@ -189,9 +189,10 @@ namespace Ralvanex.NextScreen
 		/// <returns></returns>
 		public bool CreateFile()
 		{
-			StreamWriter transStream = new StreamWriter(transFilePath, false, Encoding.UTF8);
+			StreamWriter transStream = null;
 			try
 			{
+				transStream = new StreamWriter(transFilePath, false, Encoding.UTF8);
 				transStream.Write(transHtml);
 				transStream.Flush();
 			}
@@ -202,7 +203,7 @@ namespace Ralvanex.NextScreen
 			}
 			finally
 			{
-				transStream.Close();
+				if (transStream != null) transStream.Close();
 			}
 			return true;
 		}

@@ -19,7 +19,7 @@ namespace Ralvanex.NextScreen
         private const string tue = "Tue";
         private const string tuesday = "Tuesday";
         private const string wed = "Wed";
-        private const string wedensday = "Wedensday";
+        private const string wedensday = "Wednesday";
         private const string thu = "Thu";
         private const string thursday = "Thursday";
         private const string fri = "Fri";

@@ -62,7 +62,8 @@ namespace Ralvanex.NextScreen.Tests
 			using (TempDir dir = new TempDir())
 			{
 				dir.File(ChannelConfig.ChannelConfigFileName,
-					"<NextScreen><channel id='c0'><destination id='0'/><destination id='9'/><destination id='1'/><destination id='2'/></channel></NextScreen>");
+					"<NextScreen><channel id='c0'><destination id='0'/><destination id='9'/><destination id='1'/><destination id='2'/></channel>" +
+					"<channel id='c1'><destination id='2'/></channel></NextScreen>");
 				Config destinations = ConfigWithDestinations("0", "1", "2");
 
 				ChannelConfig all = new ChannelConfig(dir.Path, new ArrayList(), destinations);
@@ -73,8 +74,8 @@ namespace Ralvanex.NextScreen.Tests
 
 				ChannelConfig limited = new ChannelConfig(dir.Path, new ArrayList(), destinations);
 				Assert.True(limited.ReadFromXml(1));
-				Assert.Equal(new string[] { "0", "1" }, Ids(limited.GetDestinationsByChannelId("c0").Destination));
-				Assert.Null(limited.GetDestinationsByChannelId("c1"));
+				Assert.Equal(new string[] { "0" }, Ids(limited.GetDestinationsByChannelId("c0").Destination));
+				Assert.Equal(new string[] { "2" }, Ids(limited.GetDestinationsByChannelId("c1").Destination));
 			}
 		}
 

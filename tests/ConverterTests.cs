@@ -54,8 +54,9 @@ namespace Ralvanex.NextScreen.Tests
 		[Fact]
 		public void ParameterStrings()
 		{
-			FdParams p = new FdParams(" Volume : 10 ;; mode:\tloop\r\n; broken ;");
-			Assert.Equal(2, p.ParamPair.Count);
+			FdParams p = new FdParams(" Volume : 10 ;; mode:\tloop\r\n; broken ; start: 10:30");
+			Assert.Equal(3, p.ParamPair.Count);
+			Assert.Equal("10:30", p.getValue("start"));
 			Assert.Equal("10", p.getValue("VOLUME"));
 			Assert.Equal("loop", p.getValue("mode"));
 			Assert.Equal("", p.getValue("broken"));

@@ -20,6 +20,19 @@ namespace Ralvanex.NextScreen.Tests
 				Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd "), lines[0]);
 				Assert.EndsWith(" エラー: first", lines[0]);
 				Assert.EndsWith(" 警告: second", lines[1]);
+
+				// A bare file name is a file in the current folder.
+				string current = Environment.CurrentDirectory;
+				try
+				{
+					Environment.CurrentDirectory = dir.Path;
+					new NsLog(NsLog.DefaultLogFileName, 3).Write(NsLog.Types.Information, "here");
+					Assert.EndsWith(" 情報: here", File.ReadAllText(Path.Combine(dir.Path, NsLog.DefaultLogFileName)).Trim());
+				}
+				finally
+				{
+					Environment.CurrentDirectory = current;
+				}
 			}
 		}
 
