@@ -111,6 +111,12 @@ namespace Ralvanex.NextScreen.Tests
 			copy.waitEventList.Clear();
 			Assert.Single(screen.waitEventList);
 			Assert.False(copy.CompareTo(screen));
+
+			screen.doDrag = true;
+			ScreenObject fromBase = new ScreenObject(screen.GetObjectBase());
+			Assert.Equal(ScreenObject.ContentBehaviors.Wait, fromBase.contentFinishedBehavior);
+			Assert.True(fromBase.doDrag);
+			Assert.Single(fromBase.waitEventList);
 		}
 	}
 }

@@ -108,6 +108,7 @@ namespace Ralvanex.NextScreen.Tests
 				Assert.Equal(7, content.left);
 
 				Assert.True(content.MoveToNext());
+				Assert.Equal(1, content.zoomFactor);
 				Assert.Equal(5, content.showTime);
 				Assert.Equal(0, content.transInTime);
 				Assert.True(content.detectPlaying);

@@ -351,9 +351,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 }
             }
 
+            XmlTextWriter writer = null;
             try
             {
-                XmlTextWriter writer = new System.Xml.XmlTextWriter(fileName, System.Text.Encoding.UTF8);
+                writer = new System.Xml.XmlTextWriter(fileName, System.Text.Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
 
                 writer.WriteStartDocument(true);
@@ -428,6 +429,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             catch (Exception ex)
             {
                 this.errorMessage = ex.Message;
+                try
+                {
+                    if (writer != null) writer.Close();
+                }
+                catch { }
                 return false;   // 失敗
             }
             return true;    // 成功
@@ -504,15 +510,17 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     c.ChannelId = nav.GetAttribute("id", "");
                     c.ChannelName = nav.GetAttribute("name", "");
                     c.DestinationId = new ArrayList();
-                    nav.MoveToFirstChild();
-                    do
+                    if (nav.MoveToFirstChild())
                     {
-                        if (nav.LocalName == "destination")
+                        do
                         {
-                            c.DestinationId.Add(nav.Value);
-                        }
-                    } while (nav.MoveToNext());
-                    nav.MoveToParent();
+                            if (nav.LocalName == "destination")
+                            {
+                                c.DestinationId.Add(nav.Value);
+                            }
+                        } while (nav.MoveToNext());
+                        nav.MoveToParent();
+                    }
                     if (c.ChannelId != string.Empty && c.ChannelName != string.Empty)
                     {
                         ret = true;
@@ -718,10 +726,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         public bool GetConfigAll()
         {
             bool ret = this.GetConfigData();
-            ret = this.GetConfigUpload();
-            ret = this.GetConfigChannel();
-            ret = this.GetConfigBasicSpec();
-            ret = this.GetConfigAddOn();
+            ret &= this.GetConfigUpload();
+            ret &= this.GetConfigChannel();
+            ret &= this.GetConfigBasicSpec();
+            ret &= this.GetConfigAddOn();
             return ret;
         }
 
@@ -753,7 +761,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             {
                 return false;
             }
-            MoveToNext();
+            // チャネルはすべて読み込む
+            do
+            {
+                MoveToNext();
+            } while (nav.MoveToNext());
             return true;
         }
         /// <summary>

@@ -243,6 +243,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				{
 					zoomFactor = doubleValue;
 				}
+				else
+				{
+					zoomFactor = 1.0;
+				}
 
 				locStrNum = nav.GetAttribute("wait", "");
 				wait = locStrNum == "" ? 17 : int.Parse(locStrNum);
@@ -401,10 +405,14 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				if (nav.LocalName != "screen")
 					continue;
 
-				nav.MoveToFirstChild();
+				if (!nav.MoveToFirstChild())
+					continue;
 				// 指定シーン内のすべてのオブジェクトに関して走査
 				if (nav.LocalName != "object")
+				{
+					nav.MoveToParent();
 					continue;
+				}
 				do {
 					// すべてのオブジェクトを取り出す
 					if (nav.LocalName != "object")

@@ -383,6 +383,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			scb.moviePlayer = this.moviePlayer;
 			scb.flashPlayer = this.flashPlayer;
 			scb.webBrowser = this.webBrowser;
+			scb.contentFinishedBehavior = this.contentFinishedBehavior;
+			scb.doDrag = this.doDrag;
 
 			scb.raiseEventList.Clear();
 			ScreenEvent tmpScreenEvent;

@@ -220,9 +220,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                         {
                             // FileMode.Open needs an existing file. A file that is not a readable
                             // image throws and falls through to the placeholder.
-                            using (FileStream fs = new FileStream(bgImagePath, FileMode.Open))
+                            // The image is copied, so it no longer needs the stream once that is closed.
+                            using (FileStream fs = new FileStream(bgImagePath, FileMode.Open, FileAccess.Read))
+                            using (System.Drawing.Image loaded = System.Drawing.Image.FromStream(fs))
                             {
-                                image = System.Drawing.Image.FromStream(fs);
+                                image = new System.Drawing.Bitmap(loaded);
                                 fs.Close();
                             }
                         }
@@ -437,6 +439,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             //格納
             image = bitmap;
             graphics.Dispose();
+            brush.Dispose();
+            pen.Dispose();
         }
     }
 

@@ -63,8 +63,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 				// The class is created in its own domain, which is then unloaded, so the instance
 				// is not kept in the main domain.
 				AppDomain flashDomain = AppDomain.CreateDomain("FlashDomain");
-				flashDomain.CreateInstanceFromAndUnwrap(flashType.Assembly.Location, "ShockwaveFlashObjects.ShockwaveFlashClass");
-				AppDomain.Unload(flashDomain);
+				try {
+					flashDomain.CreateInstanceFromAndUnwrap(flashType.Assembly.Location, "ShockwaveFlashObjects.ShockwaveFlashClass");
+				} finally {
+					AppDomain.Unload(flashDomain);
+				}
 				this.flash = true;
 			} catch {
 				hasError = true;
@@ -86,8 +89,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
 				Type wmpType = typeof(WMPLib.WindowsMediaPlayerClass);
 				AppDomain wmpDomain = AppDomain.CreateDomain("WMPDomain");
-				wmpDomain.CreateInstanceFromAndUnwrap(wmpType.Assembly.Location, "WMPLib.WindowsMediaPlayerClass");
-				AppDomain.Unload(wmpDomain);
+				try {
+					wmpDomain.CreateInstanceFromAndUnwrap(wmpType.Assembly.Location, "WMPLib.WindowsMediaPlayerClass");
+				} finally {
+					AppDomain.Unload(wmpDomain);
+				}
 				this.windowsMediaPlayer = true;
 			} catch {
 				hasError = true;
@@ -106,8 +112,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor {
 
 				Type ieType = typeof(SHDocVw.WebBrowserClass);
 				AppDomain ieDomain = AppDomain.CreateDomain("IEDomain");
-				ieDomain.CreateInstanceFromAndUnwrap(ieType.Assembly.Location, "SHDocVw.WebBrowserClass");
-				AppDomain.Unload(ieDomain);
+				try {
+					ieDomain.CreateInstanceFromAndUnwrap(ieType.Assembly.Location, "SHDocVw.WebBrowserClass");
+				} finally {
+					AppDomain.Unload(ieDomain);
+				}
 				this.internetExplorer = true;
 			} catch {
 				hasError = true;

@@ -157,7 +157,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					try
 					{
 						this.fontname = nav.GetAttribute("fontname", "");
-                        this.fontname = this.fontname == null ? "MS UI Gothic" : this.fontname;
+                        this.fontname = string.IsNullOrEmpty(this.fontname) ? "MS UI Gothic" : this.fontname;
 						this.fontsize = float.Parse(nav.GetAttribute("fontsize", ""));
 						this.fgcolor = nav.GetAttribute("fgcolor", "");
 						this.bgcolor = nav.GetAttribute("bgcolor", "");

@@ -393,6 +393,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					return false;
 				}
 			}
+			else if ((obj.parameters == null) != (this.parameters == null))
+			{
+				return false;
+			}
 			if (obj.zoomFactor != this.zoomFactor)
 			{
 				return false;
