@@ -18,15 +18,22 @@ namespace Ralvanex.NextScreen.Tests
 				Config.UploadInfo upload = (Config.UploadInfo)config.Upload[0];
 				upload.Port = 8080;
 				upload.UseOldUpload = true;
+				// A channel without destinations between two with one.
+				config.Channel.Add(new Config.ChannelInfo { ChannelId = "1", ChannelName = "b", DestinationId = new System.Collections.ArrayList() });
+				config.Channel.Add(new Config.ChannelInfo { ChannelId = "2", ChannelName = "c", DestinationId = new System.Collections.ArrayList { "0" } });
 				Assert.True(config.SaveConfigFile());
 
 				Config read = new Config(config.FileName);
 				Assert.True(read.GetConfigAll());
 				Assert.Equal(dir.Path, read.DataDir);
 				Assert.True(read.AllInOne);
-				Config.ChannelInfo channel = (Config.ChannelInfo)Assert.Single(read.Channel);
+				Assert.Equal(3, read.Channel.Count);
+				Config.ChannelInfo channel = (Config.ChannelInfo)read.Channel[0];
 				Assert.Equal("0", channel.ChannelId);
 				Assert.Equal(new object[] { "0" }, channel.DestinationId.ToArray());
+				Assert.Empty(((Config.ChannelInfo)read.Channel[1]).DestinationId);
+				Assert.Equal("2", ((Config.ChannelInfo)read.Channel[2]).ChannelId);
+				Assert.Equal(new object[] { "0" }, ((Config.ChannelInfo)read.Channel[2]).DestinationId.ToArray());
 				Config.UploadInfo readUpload = (Config.UploadInfo)Assert.Single(read.Upload);
 				Assert.True(Config.UploadInfo.IsMatch(upload, readUpload));
 				Assert.True(read.BasicSpec.Calendar);
@@ -83,6 +90,11 @@ namespace Ralvanex.NextScreen.Tests
 				addOn.Zanseki = true;
 				addOn.ZansekiUri = "http://localhost/seats";
 				config.AddOn = addOn;
+				NextScreenViewer.Config.UploadInfo second = (NextScreenViewer.Config.UploadInfo)config.Upload[0];
+				second.DestinationId = "1";
+				second.Address = "Ralvanex02";
+				config.Upload.Add(second);
+				config.Channel.Add(new NextScreenViewer.Config.ChannelInfo { ChannelId = "1", ChannelName = "b", DestinationId = new System.Collections.ArrayList { "1" } });
 				Assert.True(config.SaveConfigFile());
 
 				NextScreenViewer.Config read = new NextScreenViewer.Config(config.FileName);
@@ -92,7 +104,11 @@ namespace Ralvanex.NextScreen.Tests
 				Assert.True(read.AddOn.Zanseki);
 				Assert.Equal("http://localhost/seats", read.AddOn.ZansekiUri);
 				Assert.False(read.AddOn.EmgTelop);
-				Assert.Equal("Ralvanex01", ((NextScreenViewer.Config.UploadInfo)Assert.Single(read.Upload)).Address);
+				Assert.Equal(2, read.Upload.Count);
+				Assert.Equal("Ralvanex01", ((NextScreenViewer.Config.UploadInfo)read.Upload[0]).Address);
+				Assert.Equal("Ralvanex02", ((NextScreenViewer.Config.UploadInfo)read.Upload[1]).Address);
+				Assert.Equal(2, read.Channel.Count);
+				Assert.Equal(new object[] { "1" }, ((NextScreenViewer.Config.ChannelInfo)read.Channel[1]).DestinationId.ToArray());
 			}
 		}
 

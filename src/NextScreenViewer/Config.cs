@@ -237,7 +237,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 				}
 			}
 
-			XmlTextWriter xmlTextWriter;
+			XmlTextWriter xmlTextWriter=null;
 			try
 			{
 				xmlTextWriter=new XmlTextWriter(fileName,System.Text.Encoding.UTF8);
@@ -334,6 +334,11 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 			catch(Exception e)
 			{
 				errorMessage=e.Message;
+				try
+				{
+					if(xmlTextWriter!=null) xmlTextWriter.Close();
+				}
+				catch{}
 				return false;
 			}
 
@@ -396,15 +401,17 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 					channelInfo.ChannelId=nav.GetAttribute("id","");
 					channelInfo.ChannelName=nav.GetAttribute("name","");
 					channelInfo.DestinationId=new ArrayList();
-					nav.MoveToFirstChild();
-					do
+					if(nav.MoveToFirstChild())
 					{
-						if(nav.LocalName=="destination")
+						do
 						{
-							channelInfo.DestinationId.Add(nav.Value);
-						}
-					}while(nav.MoveToNext());
-					nav.MoveToParent();
+							if(nav.LocalName=="destination")
+							{
+								channelInfo.DestinationId.Add(nav.Value);
+							}
+						}while(nav.MoveToNext());
+						nav.MoveToParent();
+					}
 					if(channelInfo.ChannelId!=string.Empty&&channelInfo.ChannelName!=string.Empty)
 					{
 						retBool=true;
@@ -585,10 +592,10 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 		public bool GetConfigAll()
 		{
 			bool retBool=GetConfigData();
-			retBool=GetConfigUpload();
-			retBool=GetConfigChannel();
-			retBool=GetConfigBasicSpec();
-			retBool=GetConfigAddOn();
+			retBool&=GetConfigUpload();
+			retBool&=GetConfigChannel();
+			retBool&=GetConfigBasicSpec();
+			retBool&=GetConfigAddOn();
 			return retBool;
 		}
 
@@ -613,7 +620,11 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 			{
 				return false;
 			}
-			MoveToNext();
+			// チャネルはすべて読み込む
+			do
+			{
+				MoveToNext();
+			}while(nav.MoveToNext());
 			return true;
 		}
 
@@ -633,7 +644,11 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 			{
 				return false;
 			}
-			MoveToNext();
+			// アップロード先はすべて読み込む
+			do
+			{
+				MoveToNext();
+			}while(nav.MoveToNext());
 			return true;
 		}
 

@@ -285,7 +285,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 					try
 					{
 						fontname = nav.GetAttribute("fontname", "");
-						fontname = fontname==null ? "MS UI Gothic" : fontname;
+						fontname = string.IsNullOrEmpty(fontname) ? "MS UI Gothic" : fontname;
 						fontsize = float.Parse(nav.GetAttribute("fontsize", ""));
 						fgcolor = nav.GetAttribute("fgcolor", "");
 						bgcolor = nav.GetAttribute("bgcolor", "");
@@ -434,9 +434,13 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 					string fileName = config.dataDir + "\\" + bgImage;
 					if (File.Exists(fileName))
 					{
-						FileStream fs = new FileStream(fileName, FileMode.Open);
-						image = Image.FromStream(fs);
-						fs.Close();
+						// The image is copied, so it no longer needs the stream once that is closed.
+						using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+						using (Image loaded = Image.FromStream(fs))
+						{
+							image = new Bitmap(loaded);
+							fs.Close();
+						}
 					}
 					else
 					{
@@ -1177,7 +1181,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 		{
 			if (!File.Exists(configFile))
 			{
-				configFile = "Application.xml";
+				configFile = Application.StartupPath + "\\Application.xml";
 			}
 			XmlDocument doc = new XmlDocument();
 			try

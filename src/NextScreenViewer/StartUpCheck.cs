@@ -97,9 +97,14 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 				// The class is created in a throwaway domain that is unloaded right after; any
 				// failure to create it lands in the catch and leaves the flag false.
 				ad =  AppDomain.CreateDomain("FlashDomain");
-				ad.CreateInstanceFromAndUnwrap(flashType.Assembly.Location, "ShockwaveFlashObjects.ShockwaveFlashClass");
-            
-				AppDomain.Unload(ad);
+				try
+				{
+					ad.CreateInstanceFromAndUnwrap(flashType.Assembly.Location, "ShockwaveFlashObjects.ShockwaveFlashClass");
+				}
+				finally
+				{
+					AppDomain.Unload(ad);
+				}
 
 				this.flash = true;
 			}
@@ -131,9 +136,14 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 				AppDomain ad;
 
 				ad =  AppDomain.CreateDomain("WMPDomain");
-				ad.CreateInstanceFromAndUnwrap(wmpType.Assembly.Location, "WMPLib.WindowsMediaPlayerClass");
-            
-				AppDomain.Unload(ad);
+				try
+				{
+					ad.CreateInstanceFromAndUnwrap(wmpType.Assembly.Location, "WMPLib.WindowsMediaPlayerClass");
+				}
+				finally
+				{
+					AppDomain.Unload(ad);
+				}
 
 				this.windowsMediaPlayer = true;
 			}
@@ -163,9 +173,14 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 				AppDomain ad;
 
 				ad =  AppDomain.CreateDomain("IEDomain");
-				ad.CreateInstanceFromAndUnwrap(webBrowserType.Assembly.Location, "SHDocVw.WebBrowserClass");
-            
-				AppDomain.Unload(ad);
+				try
+				{
+					ad.CreateInstanceFromAndUnwrap(webBrowserType.Assembly.Location, "SHDocVw.WebBrowserClass");
+				}
+				finally
+				{
+					AppDomain.Unload(ad);
+				}
 
 				this.internetExplorer = true;
 			}
