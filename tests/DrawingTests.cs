@@ -32,20 +32,6 @@ namespace Ralvanex.NextScreen.Tests
 			}
 		}
 
-		[Fact]
-		public void BitBltPathLeavesImageOnTarget()
-		{
-			using (Bitmap target = Filled(Color.Black, Rect.Width, Rect.Height))
-			using (Graphics g = Graphics.FromImage(target))
-			{
-				NsDrawImage draw = new NsDrawImage(Filled(Color.Red, 20, 20), 10.0, g, Rect);
-				draw.UseBitBlt = true;
-				Assert.True(draw.DoDraw(false));
-				g.Flush();
-				Assert.Equal(Color.Red.ToArgb(), target.GetPixel(20, 15).ToArgb());
-			}
-		}
-
 		[Theory]
 		[InlineData(NsDrawImage.TransInTypes.fade)]
 		[InlineData(NsDrawImage.TransInTypes.blindDown)]
@@ -79,7 +65,7 @@ namespace Ralvanex.NextScreen.Tests
 		}
 
 		[Fact]
-		public void ImageFillsTargetAwayFromOrigin()
+		public void BothPathsFillTargetAwayFromOrigin()
 		{
 			Rectangle rect = new Rectangle(10, 10, 40, 30);
 			foreach (bool bitBlt in new bool[] { false, true })
