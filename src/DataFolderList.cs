@@ -63,14 +63,12 @@ namespace Ralvanex.NextScreen
 
 			try
 			{
-				string one = "\t";
-				char[] seprators = one.ToCharArray();
 				sr = new StreamReader(filePath, System.Text.Encoding.UTF8);
 				// Read adds to whatever is already in the list; it does not clear it first.
 				while (sr.Peek() >= 0)
 				{
 					string line = sr.ReadLine();
-					string[] items = line.Split(seprators);
+					string[] items = line.Split('\t');
 					FolderItem folderItem = new FolderItem();
 					// A line with no tab gives a one-element array, so this index throws; the
 					// exception is wrapped and rethrown, and items read before that line stay in
@@ -272,8 +270,7 @@ namespace Ralvanex.NextScreen
 			public int CompareTo(object obj)
 			{
 				FolderItem target = (FolderItem)obj;
-				int result = string.Compare(this.name, target.name);
-				return result;
+				return string.Compare(this.name, target.name);
 			}
 
 			#endregion

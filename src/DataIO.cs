@@ -149,8 +149,7 @@ namespace Ralvanex.NextScreen {
 		// nodePathを設定して読み込む
 		public virtual bool GetFromXml( string nodePath ) {
             this.nodePath = nodePath;
-            bool ret = this.GetFromXml();
-            return ret;
+            return this.GetFromXml();
         }
 
 		// XMLを開き、nodePathが示す要素までナビゲータを移動する
@@ -167,9 +166,7 @@ namespace Ralvanex.NextScreen {
             }
 
             //NextScreen/channel/schedule/ → NextScreen channel schedule に分解する
-			string strRule = "/";
-			char[] separator = strRule.ToCharArray();
-			string[] strPath = this.nodePath.Split( separator );
+			string[] strPath = this.nodePath.Split( '/' );
 
 			bool found = false;
 

@@ -518,9 +518,7 @@ namespace Ralvanex.NextScreen
 				return false;
 			}
 			double pastTime = (double)(timer.CurrentTick - timer.StartTick) / effectTime;
-			double tempCurrentX = (double)destRect.Width * pastTime;
-
-			currentX = (int)(tempCurrentX);
+			currentX = (int)(destRect.Width * pastTime);
 			currentX = (currentX < destRect.Width) ? currentX : destRect.Width;
 
 			if (currentImage != null) currentImage.Dispose();
@@ -538,7 +536,7 @@ namespace Ralvanex.NextScreen
 			for (float i = 5; i >= 1; i -= 0.5F)
 			{
 				oldImageClipRegion.Exclude(coverRect);
-				coverRect.X += (int)((i * (float)coverRect.Width) / 1.5F);
+				coverRect.X += (int)((i * coverRect.Width) / 1.5F);
 			}
 
 			coverRect.Width = destRect.Width - coverRect.X;

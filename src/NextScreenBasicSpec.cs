@@ -36,8 +36,7 @@ namespace Ralvanex.NextScreen
 		public bool GetFromXml()
 		{
 			string fileName = Application.StartupPath + @"\Application.xml";
-			bool result = this.GetFromXml(fileName);
-			return result;
+			return this.GetFromXml(fileName);
 		}
 
 		public bool GetFromXml(string fileName)

@@ -16,12 +16,10 @@ namespace Ralvanex.NextScreen
 		{
 			// The 24-hour time is split at the colon: 13:45 gives 13 * 60 + 45 = 825.
 			string nowTime = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:HH:mm}", DateTime.Now);
-			char[] seplators = {':'};
-			string[] items = nowTime.Split(seplators);
+			string[] items = nowTime.Split(':');
 			int hour = int.Parse(items[0]);
 			int min = int.Parse(items[1]);
-			int result = hour * 60 + min;
-			return result;
+			return hour * 60 + min;
 		}
 
 		//日時型をデータベースの DATE 型に格納できる文字に変換する。
@@ -46,8 +44,7 @@ namespace Ralvanex.NextScreen
 			Match mat = reg.Match(dateType);
 			if (mat.Success == true)
 			{
-				char[] seplators = { '-' };
-				string[] items = mat.Value.Split(seplators);
+				string[] items = mat.Value.Split('-');
 				try
 				{
 					int year = int.Parse(items[0]);

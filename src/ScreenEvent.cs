@@ -469,10 +469,7 @@ namespace Ralvanex.NextScreen {
 
 			xml.WriteStartElement(ScreenEvent.DirectionToString(_direction));
 
-			string attrType;
-			attrType = ScreenEvent.EventTypeToString(_eventType);
-
-			xml.WriteAttributeString(ScreenEvent.Attr_Type, attrType);
+			xml.WriteAttributeString(ScreenEvent.Attr_Type, ScreenEvent.EventTypeToString(_eventType));
 
 			// e.g. ScreenId 12 with sequence 3 writes "12#3", and with sequence 0 writes "12".
 			if (_screenId > -2) {

@@ -31,9 +31,7 @@ namespace Ralvanex.NextScreen
         /// </summary>
         public string GetClientMessage()
         {
-            string message = System.Threading.Interlocked.Exchange(ref clientMessage, "!EMPTY!");
-
-            return message;
+            return System.Threading.Interlocked.Exchange(ref clientMessage, "!EMPTY!");
         }
 
         /// <summary>
@@ -50,9 +48,7 @@ namespace Ralvanex.NextScreen
         /// </summary>
         public string GetServerMessage()
         {
-            string message = System.Threading.Interlocked.Exchange(ref serverMessage, "!EMPTY!");
-
-            return message;
+            return System.Threading.Interlocked.Exchange(ref serverMessage, "!EMPTY!");
         }
 
         /// <summary>

@@ -142,7 +142,7 @@ namespace Ralvanex.NextScreen
 			int transInTypeNum = (int)TransInTypes.none;
 			foreach (TransInTypes type in Enum.GetValues(typeof(TransInTypes)))
 			{
-				if (((TransInTypes)type).ToString() == transInType)
+				if (type.ToString() == transInType)
 				{
 					transInTypeNum = (int)type;
 					break;
@@ -162,7 +162,7 @@ namespace Ralvanex.NextScreen
 			int transOutTypeNum = (int)TransOutTypes.none;
 			foreach (TransOutTypes type in Enum.GetValues(typeof(TransOutTypes)))
 			{
-				if (((TransOutTypes)type).ToString() == transOutType)
+				if (type.ToString() == transOutType)
 				{
 					transOutTypeNum = (int)type;
 					break;

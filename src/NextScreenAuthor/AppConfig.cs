@@ -61,13 +61,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		public bool GetConfig()
 		{
 			bool locFind = false;
-			string loc1 = Application.StartupPath;
 
 			XmlDocument xDoc = new XmlDocument();
 			try
 			{
 				// XMLファイルをロードする
-				xDoc.Load(loc1 + "\\Application.xml");
+				xDoc.Load(Application.StartupPath + "\\Application.xml");
 			}
 			catch
 			{

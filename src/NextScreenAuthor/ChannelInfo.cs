@@ -83,8 +83,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 }
 
                 // a, b ともに曜日を表さず、正式な日付形式を表す
-                int h = a.CompareTo(b);
-                return h;
+                return a.CompareTo(b);
             }
             throw new ArgumentException("object is not a Temperature");
         }

@@ -319,8 +319,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         private bool CreateConfigFile()
         {
             SetDefaultValue();
-            bool ret = this.SaveConfigFile();
-            return ret;
+            return this.SaveConfigFile();
         }
 
         /// <summary>
@@ -345,7 +344,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             if (File.Exists(fileName))
             {
                 FileAttributes fa = File.GetAttributes(fileName);
-                if (((int)fa & (int)FileAttributes.ReadOnly) > 0)
+                if ((fa & FileAttributes.ReadOnly) > 0)
                 {
                     File.SetAttributes(fileName, fa ^ FileAttributes.ReadOnly);
                 }

@@ -45,51 +45,43 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// それ以外の場合はnoneを返す。</returns>
 		public static string GetMediaType(string extention)
 		{
-			string retType = MediaTypes.None;
-
 			Regex rep = GetRegexString(MediaTypes.Telop);
 			if (rep.IsMatch(extention))
 			{
 				//テロップ
-				retType = MediaTypes.Telop;
-				return retType;
+				return MediaTypes.Telop;
 			}
 			if (extention == string.Empty)
 			{
 				//フォルダの場合
-				retType = MediaTypes.Telop;
-				return retType;
+				return MediaTypes.Telop;
 			}
 			rep = GetRegexString(MediaTypes.Movie);
 			if (rep.IsMatch(extention))
 			{
 				//動画
-				retType = MediaTypes.Movie;
-				return retType;
+				return MediaTypes.Movie;
 			}
 			rep = GetRegexString(MediaTypes.Image);
 			if (rep.IsMatch(extention))
 			{
 				//イメージ
-				retType = MediaTypes.Image;
-				return retType;
+				return MediaTypes.Image;
 			}
 			rep = GetRegexString(MediaTypes.Flash);
 			if (rep.IsMatch(extention))
 			{
 				//フラッシュ
-				retType = MediaTypes.Flash;
-				return retType;
+				return MediaTypes.Flash;
 			}
 			rep = GetRegexString(MediaTypes.Web);
 			if (rep.IsMatch(extention))
 			{
 				//ブラウザ
-				retType = MediaTypes.Web;
-				return retType;
+				return MediaTypes.Web;
 			}
 
-			return retType;
+			return MediaTypes.None;
 		}
 
 		/// <summary>
@@ -100,51 +92,43 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 		/// それ以外の場合はnoneを返す。</returns>
 		public static string GetScreenType(string extention)
 		{
-			string retType = ScreenTypes.None;
-
 			Regex rep = GetRegexString(MediaTypes.Telop);
 			if (rep.IsMatch(extention))
 			{
 				//テロップ
-				retType = ScreenTypes.Telop;
-				return retType;
+				return ScreenTypes.Telop;
 			}
 			if (extention == string.Empty)
 			{
 				//フォルダの場合
-				retType = ScreenTypes.Telop;
-				return retType;
+				return ScreenTypes.Telop;
 			}
 			rep = GetRegexString(MediaTypes.Movie);
 			if (rep.IsMatch(extention))
 			{
 				//動画
-				retType = ScreenTypes.Multi;
-				return retType;
+				return ScreenTypes.Multi;
 			}
 			rep = GetRegexString(MediaTypes.Image);
 			if (rep.IsMatch(extention))
 			{
 				//イメージ
-				retType = ScreenTypes.Multi;
-				return retType;
+				return ScreenTypes.Multi;
 			}
 			rep = GetRegexString(MediaTypes.Flash);
 			if (rep.IsMatch(extention))
 			{
 				//フラッシュ
-				retType = ScreenTypes.Multi;
-				return retType;
+				return ScreenTypes.Multi;
 			}
 			rep = GetRegexString(MediaTypes.Web);
 			if (rep.IsMatch(extention))
 			{
 				//ブラウザ
-				retType = ScreenTypes.Multi;
-				return retType;
+				return ScreenTypes.Multi;
 			}
 
-			return retType;
+			return ScreenTypes.None;
 		}
 
 		/// <summary>

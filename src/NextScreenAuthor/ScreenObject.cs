@@ -480,16 +480,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     this.backColor = nav.GetAttribute("bkcolor", "");
                     string lockScreenStr = nav.GetAttribute("lockScreen", "");
                     this.lockScreen = string.Compare(lockScreenStr, "true", true) == 0 ? true : false;
-                    string graType = nav.GetAttribute(GraphicsType, "");
-                    graphicsType = GetGraphicsType(graType);
+                    graphicsType = GetGraphicsType(nav.GetAttribute(GraphicsType, ""));
                     screenSubType = nav.GetAttribute(Attr_SubType, "");
                     parameters = nav.GetAttribute(Attr_Params, "");
-                    string movPlyr = nav.GetAttribute(Attr_MoviePlayer, "");
-                    moviePlayer = GetPlayerType(movPlyr);
-                    string flaPlyr = nav.GetAttribute(Attr_FlashPlayer, "");
-                    flashPlayer = GetPlayerType(flaPlyr);
-                    string webBrs = nav.GetAttribute(Attr_WebBrowser, "");
-                    webBrowser = GetPlayerType(webBrs);
+                    moviePlayer = GetPlayerType(nav.GetAttribute(Attr_MoviePlayer, ""));
+                    flashPlayer = GetPlayerType(nav.GetAttribute(Attr_FlashPlayer, ""));
+                    webBrowser = GetPlayerType(nav.GetAttribute(Attr_WebBrowser, ""));
                     getFlag = true;
                     
                     this.nextFlag = nav.MoveToNext();

@@ -55,9 +55,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             // clone した ScheduleInfo の ArrayList を作成
             foreach (ScheduleInfo si in (ArrayList)obj)
             {
-                ScheduleInfo s = new ScheduleInfo();
-                s = si.Clone();
-                preservedScheduleInfo.Add(s);
+                preservedScheduleInfo.Add(si.Clone());
             }
 
             if (preservedScheduleInfo.Count < 1)

@@ -221,8 +221,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 		private bool CreateConfigFile()
 		{
 			SetDefaultValue();
-			bool retBool=SaveConfigFile();
-			return retBool;
+			return SaveConfigFile();
 		}
 
 		public bool SaveConfigFile()
@@ -231,7 +230,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 			if(File.Exists(fileName)==true)
 			{
 				fileAttrib=File.GetAttributes(fileName);
-				if((((int)fileAttrib) & ((int)FileAttributes.ReadOnly))>0)
+				if((fileAttrib & FileAttributes.ReadOnly)>0)
 				{
 					File.SetAttributes(fileName,fileAttrib^FileAttributes.ReadOnly);
 				}

@@ -335,8 +335,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 		/// <param name="fineName">ファイル名</param>
 		public void GetFromXml(string fineName)
 		{
-			bool flag;
-			flag = false;
+			bool flag = false;
 			XmlDocument doc = new XmlDocument();
 			try
 			{
@@ -1078,12 +1077,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 			}
 			//upload フォルダ確認
 			uploadDir = uploadDir == "" ? dataDir + "upload" : uploadDir;
-			bool ans = this.CheckUploadDir();
-			if (ans)
-			{
-				return true;
-			}
-			return false;
+			return this.CheckUploadDir();
 		}
 		/// <summary>
 		/// アプロードフォルダ確認
