@@ -68,13 +68,13 @@ namespace Ralvanex.NextScreen
 				while (sr.Peek() >= 0)
 				{
 					string line = sr.ReadLine();
-					string[] items = line.Split('\t');
+					string[] columns = line.Split('\t');
 					FolderItem folderItem = new FolderItem();
 					// A line with no tab gives a one-element array, so this index throws; the
 					// exception is wrapped and rethrown, and items read before that line stay in
 					// the list.
-					folderItem.Name = items[0];
-					folderItem.Path = items[1];
+					folderItem.Name = columns[0];
+					folderItem.Path = columns[1];
 					// Lines with an empty name or path, or with a folder that does not exist now,
 					// are dropped silently, so the next Write no longer saves them.
 					if (folderItem.Name != string.Empty && folderItem.Path != string.Empty && Directory.Exists(folderItem.Path) == true)
@@ -112,8 +112,8 @@ namespace Ralvanex.NextScreen
 				sw = new StreamWriter(filePath, false, System.Text.Encoding.UTF8);
 				foreach (FolderItem fi in this.items)
 				{
-					string one = fi.Name + "\t" + fi.Path;
-					sw.WriteLine(one);
+					string line = fi.Name + "\t" + fi.Path;
+					sw.WriteLine(line);
 				}
 				sw.Flush();
 			}

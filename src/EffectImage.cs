@@ -301,7 +301,7 @@ namespace Ralvanex.NextScreen
 
 		private bool Fade()
 		{
-			double a = 0;
+			double alpha = 0;
 
 			switch (direction)
 			{
@@ -321,13 +321,13 @@ namespace Ralvanex.NextScreen
 					}
 					effectFlag = true;
 					//色種設定
-					a = (double)(timer.CurrentTick - timer.StartTick) / timer.WaitTick;
+					alpha = (double)(timer.CurrentTick - timer.StartTick) / timer.WaitTick;
 					farr = new float[][]
 						{
 							new float[] {1,0,0,0,0},
 							new float[] {0,1,0,0,0},
 							new float[] {0,0,1,0,0},
-							new float[] {0,0,0,(float)a,0},
+							new float[] {0,0,0,(float)alpha,0},
 							new float[] {0,0,0,0,1}
 						};
 					break;
@@ -358,13 +358,13 @@ namespace Ralvanex.NextScreen
 
 						effectFlag = true;
 						//色種設定
-						a = 1 - (float)((double)(timer.CurrentTick - timer.StartTick) / timer.WaitTick);
+						alpha = 1 - (float)((double)(timer.CurrentTick - timer.StartTick) / timer.WaitTick);
 						farr = new float[][]
 							{
 								new float[] {1,0,0,0,0},
 								new float[] {0,1,0,0,0},
 								new float[] {0,0,1,0,0},
-								new float[] {0,0,0,(float)a,0},
+								new float[] {0,0,0,(float)alpha,0},
 								new float[] {0,0,0,0,1}
 							};
 

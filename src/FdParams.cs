@@ -65,13 +65,13 @@ namespace Ralvanex.NextScreen
             char[] l_divKey = { ':' };
             for (int n = 0; n < l_paramLines.Length; n++)
             {
-                string[] keys = l_paramLines[n].Split(l_divKey, 2, StringSplitOptions.RemoveEmptyEntries);
-                if (keys.Length >= 2)
+                string[] pair = l_paramLines[n].Split(l_divKey, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (pair.Length >= 2)
                 {
                     try
                     {
-                        string key = getCorrectValue(keys[0]);
-                        string value = getCorrectValue(keys[1]);
+                        string key = getCorrectValue(pair[0]);
+                        string value = getCorrectValue(pair[1]);
                         _paramPair.Add(key, value);
                     }
                     catch
@@ -120,10 +120,10 @@ namespace Ralvanex.NextScreen
                 return string.Empty;
             if (_paramPair.Count < 1)
                 return string.Empty;
-            foreach (KeyValuePair<string, string> drd in _paramPair)
+            foreach (KeyValuePair<string, string> entry in _paramPair)
             {
-                if (string.Compare(key, drd.Key, true) == 0)
-                    return drd.Value;
+                if (string.Compare(key, entry.Key, true) == 0)
+                    return entry.Value;
             }
             return string.Empty;
         }

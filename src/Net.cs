@@ -44,26 +44,26 @@ namespace Ralvanex.NextScreen
 			int result = Winnetwk.WNetAddConnection2(ref MyDriveResource, password, userId, 0);
 			if (result != 0)
 			{
-				string errorMessage1 = string.Empty;
+				string connectionError = string.Empty;
 				// Three result codes are turned into Japanese messages; any other code is returned
 				// as its number in text.
 				switch (result)
 				{
 					case 67:
-						errorMessage1 = "コンピュータ名または共有名が間違っています。";
+						connectionError = "コンピュータ名または共有名が間違っています。";
 						break;
 					case 1326:
-						errorMessage1 = "ユーザー名またはパスワードが間違っています。";
+						connectionError = "ユーザー名またはパスワードが間違っています。";
 						break;
 					case 1312:
-						errorMessage1 = "アクセスが拒否されました。アクセス可能なアカウントを使用してください。";
+						connectionError = "アクセスが拒否されました。アクセス可能なアカウントを使用してください。";
 						break;
 					default:
-						errorMessage1 = result.ToString();
+						connectionError = result.ToString();
 						break;
 				}
 
-				return errorMessage1;
+				return connectionError;
 			}
 
 			if (TryReadAndWrite(remotePath, out errorMessage, IsWrittingTest) == true)

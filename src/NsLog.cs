@@ -187,9 +187,9 @@ namespace Ralvanex.NextScreen
 					string newFileName = string.Format(fileName + "_{0:000}" + extension, i + 1);
 					try
 					{
-						string mpto = di.FullName + "\\" + newFileName;
-						if (File.Exists(mpto)) File.Delete(mpto);
-						fis[i].MoveTo(mpto);
+						string movedPath = di.FullName + "\\" + newFileName;
+						if (File.Exists(movedPath)) File.Delete(movedPath);
+						fis[i].MoveTo(movedPath);
 					}
 					catch { }
 				}
@@ -223,13 +223,13 @@ namespace Ralvanex.NextScreen
 				DateTime n = DateTime.Now;
 				DateTime now = new DateTime(n.Year, n.Month, n.Day, 0, 0, 0);
 
-				StreamReader str = null;
+				StreamReader reader = null;
 				string newLogString = "";
 				string line = "";
 				try
 				{
-					str = new StreamReader(logFile, System.Text.Encoding.UTF8);
-					while ((line = str.ReadLine()) != null)
+					reader = new StreamReader(logFile, System.Text.Encoding.UTF8);
+					while ((line = reader.ReadLine()) != null)
 					{
 						string[] items = line.Split(new char[] { ' ' });
 						DateTime date;
@@ -249,7 +249,7 @@ namespace Ralvanex.NextScreen
 				}
 				finally
 				{
-					if (str != null) str.Close();
+					if (reader != null) reader.Close();
 				}
 
 				//ログファイル出力

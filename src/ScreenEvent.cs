@@ -347,20 +347,20 @@ namespace Ralvanex.NextScreen {
 			// The keys are indices in se.ActionList that are already paired with an action, so
 			// each entry there is used at most once; e.g. this [start, start] against se [start,
 			// wait] pairs only one start, and the match fails.
-			Dictionary<int, bool> _controlKeys = new Dictionary<int, bool>();
+			Dictionary<int, bool> pairedIndexes = new Dictionary<int, bool>();
 
 			foreach (string actionEvent in this._actionList) {
 
 				for (int i = 0; i < se.ActionList.Count; i++) {
 
 					//まだ使われてない要素があったら
-					if (!_controlKeys.ContainsKey(i)) {
+					if (!pairedIndexes.ContainsKey(i)) {
 						// 比較対象を取得
 						string matchingEvent = se.ActionList[i];
 
 						//一致してたらフラグ立てます
 						if (String.Compare(actionEvent, matchingEvent, true) == 0) {
-							_controlKeys.Add(i, true);
+							pairedIndexes.Add(i, true);
 							break;
 						}
 					}
@@ -368,7 +368,7 @@ namespace Ralvanex.NextScreen {
 			}
 
 			// 分母と合ってたらマッチしてる
-			if (_controlKeys.Count != this._actionList.Count) {
+			if (pairedIndexes.Count != this._actionList.Count) {
 				return false;
 			}
 
@@ -402,14 +402,14 @@ namespace Ralvanex.NextScreen {
 					// The id has the form "screenId#sequence": "12#3" gives ScreenId 12 and
 					// sequence 3, "12" sets only the id, and a non-numeric first part leaves both
 					// unchanged.
-					string[] splitter = nav.Value.Split('#');
+					string[] parts = nav.Value.Split('#');
 
 					int i;
-					if (splitter.Length >= 1 && int.TryParse(splitter[0], out i)) {
+					if (parts.Length >= 1 && int.TryParse(parts[0], out i)) {
 
 						_screenId = i;
 
-						if (splitter.Length >= 2 && int.TryParse(splitter[1], out i)) {
+						if (parts.Length >= 2 && int.TryParse(parts[1], out i)) {
 
 							_screenSequenceNumber = i;
 						}
@@ -417,10 +417,10 @@ namespace Ralvanex.NextScreen {
 				} else if (String.Compare(nav.LocalName, ScreenEvent.Attr_Seq, true) == 0) {
 
 					// Entries that do not parse are skipped: "1,x,3" adds 1 and 3.
-					string[] splitter = nav.Value.Split(',');
+					string[] parts = nav.Value.Split(',');
 
 					int i;
-					foreach (string str in splitter) {
+					foreach (string str in parts) {
 
 						if (int.TryParse(str, out i)) {
 							_seqNumList.Add(i);
@@ -443,8 +443,8 @@ namespace Ralvanex.NextScreen {
 
 					// Split keeps empty entries, so "start;;wait" adds an empty string between the
 					// two actions.
-					string[] splitter = nav.Value.Split(';');
-					foreach (string str in splitter) {
+					string[] parts = nav.Value.Split(';');
+					foreach (string str in parts) {
 
 						_actionList.Add(str);
 					}

@@ -670,10 +670,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                         }
                         if (string.Compare(nav.LocalName, "RemovingDuration", true) == 0)
                         {
-                            int durationi;
-                            if (int.TryParse(nav.Value, out durationi))
+                            int duration;
+                            if (int.TryParse(nav.Value, out duration))
                             {
-                                basicSpec.RemovingDuration = (durationi >= 1) ? durationi : 1;
+                                basicSpec.RemovingDuration = (duration >= 1) ? duration : 1;
                                 ret = true;
                             }
                         }

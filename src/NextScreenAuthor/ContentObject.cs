@@ -197,12 +197,12 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				return false;
 
 			bool locFind = false;
-			string locStrNum;
-			string locStrTime;
-			string locStrTime2;
-			string locStrTime3;
-			string locStrNumX;
-			string locStrNumY;
+			string locStrValue;
+			string locStrTransInTime;
+			string locStrTransOutTime;
+			string locStrShowTime;
+			string locStrOffsetX;
+			string locStrOffsetY;
 
 			// テストでいろんなファイル順に対応すべくすべてのノードを探索
 			do
@@ -218,19 +218,19 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				transInType = nav.GetAttribute("transInType", "");
 				transOutType = nav.GetAttribute("transOutType", "");
 
-				locStrTime = nav.GetAttribute("transInTime", "");
-				locStrTime2 = nav.GetAttribute("transOutTime", "");
-				locStrTime3 = nav.GetAttribute("showTime", "");
-				locStrNumX = nav.GetAttribute("offsetX", "");
-				locStrNumY = nav.GetAttribute("offsetY", "");
+				locStrTransInTime = nav.GetAttribute("transInTime", "");
+				locStrTransOutTime = nav.GetAttribute("transOutTime", "");
+				locStrShowTime = nav.GetAttribute("showTime", "");
+				locStrOffsetX = nav.GetAttribute("offsetX", "");
+				locStrOffsetY = nav.GetAttribute("offsetY", "");
 
-				transInTime = locStrTime == "" ? 0 : double.Parse(locStrTime);
-				transOutTime = locStrTime2 == "" ? 0 : double.Parse(locStrTime2);
-				showTime = locStrTime3 == "" ? 5 : double.Parse(locStrTime3);
+				transInTime = locStrTransInTime == "" ? 0 : double.Parse(locStrTransInTime);
+				transOutTime = locStrTransOutTime == "" ? 0 : double.Parse(locStrTransOutTime);
+				showTime = locStrShowTime == "" ? 5 : double.Parse(locStrShowTime);
 
 				detectPlaying = string.Compare(nav.GetAttribute("detectPlaying", ""), "false", true) == 0 ? false : true;
-				offsetX = locStrNumX == "" ? 0 : int.Parse(locStrNumX);
-				offsetY = locStrNumY == "" ? 0 : int.Parse(locStrNumY);
+				offsetX = locStrOffsetX == "" ? 0 : int.Parse(locStrOffsetX);
+				offsetY = locStrOffsetY == "" ? 0 : int.Parse(locStrOffsetY);
 
 				var playingDurationStr = nav.GetAttribute("playingDuration", "");
 				playingDuration =
@@ -248,21 +248,21 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					zoomFactor = 1.0;
 				}
 
-				locStrNum = nav.GetAttribute("wait", "");
-				wait = locStrNum == "" ? 17 : int.Parse(locStrNum);
+				locStrValue = nav.GetAttribute("wait", "");
+				wait = locStrValue == "" ? 17 : int.Parse(locStrValue);
 
-				locStrNum = nav.GetAttribute("step", "");
-				step = locStrNum == "" ? 2 : int.Parse(locStrNum);
+				locStrValue = nav.GetAttribute("step", "");
+				step = locStrValue == "" ? 2 : int.Parse(locStrValue);
 
 				waitAuto = (string.Compare(nav.GetAttribute("WaitAuto", ""), "true", true) == 0);
 				fontname = nav.GetAttribute("fontname", "");
 				fontname = fontname == "" ? "MS UI Gothic" : fontname;
-				locStrNum = nav.GetAttribute("fontsize", "");
-				fontsize = locStrNum == "" ? 32 : float.Parse(locStrNum);
-				locStrNum = nav.GetAttribute("fgcolor", "");
-				fgcolor = locStrNum == "" ? "#FFFFFF" : locStrNum;
-				locStrNum = nav.GetAttribute("bgcolor", "");
-				bgcolor = locStrNum == "" ? "#000000" : locStrNum;
+				locStrValue = nav.GetAttribute("fontsize", "");
+				fontsize = locStrValue == "" ? 32 : float.Parse(locStrValue);
+				locStrValue = nav.GetAttribute("fgcolor", "");
+				fgcolor = locStrValue == "" ? "#FFFFFF" : locStrValue;
+				locStrValue = nav.GetAttribute("bgcolor", "");
+				bgcolor = locStrValue == "" ? "#000000" : locStrValue;
 				bold = nav.GetAttribute("bold", "") == "true" ? true : false;
 				italic = nav.GetAttribute("italic", "") == "true" ? true : false;
 				transparent = nav.GetAttribute("transparent", "") == "true" ? true : false;
@@ -370,7 +370,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			}
 
 			XPathNavigator nav;
-			string loc;
+			string locUri;
 			XmlDocument doc = new XmlDocument();
 
 			try
@@ -418,13 +418,13 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 					if (nav.LocalName != "object")
 						continue;
 					try {
-						loc = nav.GetAttribute("uri", "");
+						locUri = nav.GetAttribute("uri", "");
 					}
 					catch
 					{
 						continue;
 					}
-					if (loc == objectName)
+					if (locUri == objectName)
 						return true;
 				} while(nav.MoveToNext());
 				nav.MoveToParent();

@@ -255,7 +255,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			if (!nextFlag) return false;
 
 			bool locFind = false;
-			char[] currencyDelimiters = {':'};
+			char[] timeDelimiters = {':'};
 			string[] startSlice;
 			string[] endSlice;
 
@@ -267,10 +267,10 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				// ここでオブジェクトの情報を取得
 				stageName = nav.GetAttribute("stage", "");
 				stageFile = stageName;
-				string loc1 = nav.GetAttribute("start", "");
-				string loc2 = nav.GetAttribute("end", "");
-				startSlice = loc1.Split(currencyDelimiters);
-				endSlice = loc2.Split(currencyDelimiters);
+				string locStart = nav.GetAttribute("start", "");
+				string locEnd = nav.GetAttribute("end", "");
+				startSlice = locStart.Split(timeDelimiters);
+				endSlice = locEnd.Split(timeDelimiters);
 
 				startHour = int.Parse(startSlice[0]);
 				StartMin = int.Parse(startSlice[1]);

@@ -341,8 +341,8 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
         /// <summary>
         /// ステージファイルを読み込む
         /// </summary>
-        /// <param name="fineName">ステージXMLファイルパス</param>
-        public void GetFromXml(string fineName)
+        /// <param name="fileName">ステージXMLファイルパス</param>
+        public void GetFromXml(string fileName)
         {
             //タグがあるかチェックする
             bool rv = false;
@@ -351,7 +351,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             try
             {
-                doc.Load(fineName);
+                doc.Load(fileName);
             }
             catch
             {

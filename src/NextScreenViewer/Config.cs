@@ -680,16 +680,15 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 
 
 			string tmpCurDir=Application.StartupPath;
-			string spliter=@"\";
-			char[] sp=spliter.ToCharArray();
-			string[] tmpDir=tmpCurDir.Split(sp);
-			string tmpDirTouka="";
+			char[] separators={'\\'};
+			string[] tmpDir=tmpCurDir.Split(separators);
+			string tmpParentDir="";
 			for(int i=0;i<tmpDir.Length-1;i++)
 			{
-				tmpDirTouka=tmpDirTouka+@"\"+tmpDir[i];
+				tmpParentDir=tmpParentDir+@"\"+tmpDir[i];
 			}
-			dataDir=tmpDirTouka.TrimStart(sp)+@"\"+"InData";
-			uploadDir=tmpDirTouka.TrimStart(sp)+@"\"+"Upload";
+			dataDir=tmpParentDir.TrimStart(separators)+@"\"+"InData";
+			uploadDir=tmpParentDir.TrimStart(separators)+@"\"+"Upload";
 
 			ChannelInfo channelInfo=new ChannelInfo();
 			channelInfo.ChannelId="0";

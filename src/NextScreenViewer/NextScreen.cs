@@ -332,14 +332,14 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 		/// <summary>
 		/// ファイルから読込
 		/// </summary>
-		/// <param name="fineName">ファイル名</param>
-		public void GetFromXml(string fineName)
+		/// <param name="fileName">ファイル名</param>
+		public void GetFromXml(string fileName)
 		{
 			bool flag = false;
 			XmlDocument doc = new XmlDocument();
 			try
 			{
-				doc.Load(fineName);
+				doc.Load(fileName);
 			}
 			catch
 			{
