@@ -79,7 +79,7 @@ namespace Ralvanex.NextScreen {
 		}
 
 		public bool ReadFromXml( int limit ) {
-			return ReadFromXml( channelDir + @"\chconfig.xml", limit );
+			return ReadFromXml( channelDir + @"\" + ChannelConfigFileName, limit );
 		}
 
 		public bool ReadFromXml( string channelConfigFilePath, int limit ) {
@@ -219,7 +219,7 @@ namespace Ralvanex.NextScreen {
 		}
 
 		public bool WriteToXml() {
-			string channelConfigFilePath = channelDir + @"\chconfig.xml";
+			string channelConfigFilePath = channelDir + @"\" + ChannelConfigFileName;
 			return WriteToXml( channelConfigFilePath );
 		}
 

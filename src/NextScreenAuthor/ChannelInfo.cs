@@ -63,7 +63,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 int wa = (int)Weekday.GetDay(a);
                 int wb = (int)Weekday.GetDay(b);
 
-                if (wa >= 1 && wa <= 7)
+                if (wa >= (int)Weekday.Days.Monday && wa <= (int)Weekday.Days.Sunday)
                 {
                     // a が曜日を表す
                     if (wa < wb)
@@ -76,7 +76,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     }
                     return 1;
                 }
-                else if (wb >= 1 && wb <= 7)
+                else if (wb >= (int)Weekday.Days.Monday && wb <= (int)Weekday.Days.Sunday)
                 {
                     // a は曜日を表さないが b は曜日を表す
                     return 1;

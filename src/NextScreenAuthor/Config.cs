@@ -368,7 +368,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 writer.WriteStartElement("channelinfo");
                 foreach (ChannelInfo c in channel)
                 {
-                    writer.WriteStartElement(channelDir);
+                    writer.WriteStartElement("channel");
                     writer.WriteAttributeString("id", c.ChannelId);
                     writer.WriteAttributeString("name", c.ChannelName);
                     foreach (string o in c.DestinationId)
@@ -413,7 +413,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("addon");
-                writer.WriteElementString(emgtelopDir, addOn.EmgTelop.ToString().ToLower());
+                writer.WriteElementString("emgtelop", addOn.EmgTelop.ToString().ToLower());
                 writer.WriteElementString("zanseki", addOn.Zanseki.ToString().ToLower());
                 writer.WriteElementString("stageextension", addOn.StageExtension.ToString().ToLower());
                 writer.WriteEndElement();
@@ -541,7 +541,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                         up.DestinationId = nav.GetAttribute("id", "");
                         up.DestinationName = nav.GetAttribute("name", "");
                         nav.MoveToFirstChild();
-                        up.Port = 11929;
+                        up.Port = UploadInfo.DefaultPort;
                         do
                         {
                             if (nav.LocalName == "address")
@@ -692,7 +692,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
                     nav.MoveToFirstChild();
                     do
                     {
-                        if (nav.LocalName == emgtelopDir)
+                        if (nav.LocalName == "emgtelop")
                         {
                             this.addOn.EmgTelop = (nav.Value == "true");
                             ret = true;

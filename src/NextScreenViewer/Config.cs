@@ -251,7 +251,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 					xmlTextWriter.WriteStartElement("channelinfo");
 					foreach(ChannelInfo channelInfo in channel)
 					{
-						xmlTextWriter.WriteStartElement(channelDir);
+						xmlTextWriter.WriteStartElement("channel");
 						xmlTextWriter.WriteAttributeString("id",channelInfo.ChannelId);
 						xmlTextWriter.WriteAttributeString("name",channelInfo.ChannelName);
 						foreach(string destination in channelInfo.DestinationId)
@@ -312,7 +312,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 
 					xmlTextWriter.WriteStartElement("addon");
 					{
-						xmlTextWriter.WriteElementString(emgtelopDir,addOn.EmgTelop.ToString().ToLower());
+						xmlTextWriter.WriteElementString("emgtelop",addOn.EmgTelop.ToString().ToLower());
 						xmlTextWriter.WriteStartElement("zanseki");
 						{
 							xmlTextWriter.WriteAttributeString("uri",addOn.ZansekiUri);
@@ -563,7 +563,7 @@ namespace Ralvanex.NextScreen.NextScreenViewer
 					{
 						do
 						{
-							if(nav.LocalName==emgtelopDir)
+							if(nav.LocalName=="emgtelop")
 							{
 								addOn.EmgTelop=(nav.Value=="true")?true:false;
 								retBool=true;
