@@ -19,7 +19,7 @@ namespace Ralvanex.NextScreen
         private const string tue = "Tue";
         private const string tuesday = "Tuesday";
         private const string wed = "Wed";
-        private const string wedensday = "Wednesday";
+        private const string wednesday = "Wednesday";
         private const string thu = "Thu";
         private const string thursday = "Thursday";
         private const string fri = "Fri";
@@ -102,7 +102,7 @@ namespace Ralvanex.NextScreen
                     break;
 
                 case Days.Wedensday:
-                    str = wedensday;
+                    str = wednesday;
                     break;
 
                 case Days.Thursday:
@@ -140,7 +140,7 @@ namespace Ralvanex.NextScreen
             {
                 str = tue;
             }
-            else if (String.Compare(name, wedensday, true) == 0)
+            else if (String.Compare(name, wednesday, true) == 0)
             {
                 str = wed;
             }
@@ -182,7 +182,7 @@ namespace Ralvanex.NextScreen
             }
             else if (String.Compare(name, wed, true) == 0)
             {
-                str = wedensday;
+                str = wednesday;
             }
             else if( String.Compare(name, thu, true) == 0 )
             {
@@ -277,7 +277,7 @@ namespace Ralvanex.NextScreen
         public static string GetJapaneseNameShort(Days day)
         {
             // Only 1 to 7 are valid, so Unknown (8) and out-of-range casts return an empty string.
-            if ((int)day > 7 || (int)day < 1)
+            if (day > Days.Sunday || day < Days.Monday)
             {
                 return String.Empty;
             }
@@ -285,9 +285,7 @@ namespace Ralvanex.NextScreen
             string jpnChr = "月火水木金土日";
             // Takes the character at position day - 1, e.g. Wedensday (3) takes the third
             // character.
-            string name = jpnChr.Substring((int)day - 1, 1);
-
-            return name;
+            return jpnChr.Substring((int)day - 1, 1);
         }
 
         /// <summary>
