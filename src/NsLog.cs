@@ -96,8 +96,7 @@ namespace Ralvanex.NextScreen
 					StreamWriter sw = null;
 					try
 					{
-						sw
-						= new StreamWriter(logFile, true, Encoding.UTF8);
+						sw = new StreamWriter(logFile, true, Encoding.UTF8);
 						sw.WriteLine(log);
 						sw.Flush();
 					}

@@ -58,8 +58,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 
 			if (obj.parameters != null)
 			{
-				var copiedParameters =
-				 new MediaParameters();
+				var copiedParameters = new MediaParameters();
 				if (obj.parameters.CopyTo(copiedParameters))
 				{
 					this.parameters = copiedParameters;
@@ -233,9 +232,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				offsetY = locStrOffsetY == "" ? 0 : int.Parse(locStrOffsetY);
 
 				var playingDurationStr = nav.GetAttribute("playingDuration", "");
-				playingDuration =
-				 string.IsNullOrEmpty(playingDurationStr) ?
-				 0 : double.Parse(playingDurationStr);
+				playingDuration = string.IsNullOrEmpty(playingDurationStr) ? 0 : double.Parse(playingDurationStr);
 
 				var zoomFactorStr = nav.GetAttribute("ZoomFactor", "");
 				double doubleValue;
@@ -313,8 +310,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 				var p = new MediaParameters();
 				do
 				{
-					if (string.Compare(nav.LocalName, "Param",
-					 true) == 0)
+					if (string.Compare(nav.LocalName, "Param", true) == 0)
 					{
 						var paramName = string.Empty;
 						var paramValue = string.Empty;
@@ -322,15 +318,11 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 						{
 							do
 							{
-								if (string.
-								 Compare(nav.Name,
-								 "Name", true) == 0)
+								if (string.Compare(nav.Name, "Name", true) == 0)
 								{
 									paramName = nav.Value;
 								}
-								if (string.
-								 Compare(nav.Name,
-								 "Value", true) == 0)
+								if (string.Compare(nav.Name, "Value", true) == 0)
 								{
 									paramValue = nav.Value;
 								}

@@ -73,8 +73,7 @@ namespace Ralvanex.NextScreen.NextScreenAuthor
 			{
 				int locX, locY;
 				rect = value;
-				handleRect[0] = new Rectangle(rect.X - 2,
-				 rect.Y - 2, 5, 5);
+				handleRect[0] = new Rectangle(rect.X - 2, rect.Y - 2, 5, 5);
 				locX = rect.X + rect.Width / 2;
 				handleRect[1] = new Rectangle(locX - 2, rect.Y - 2, 5, 5);
 				locX = rect.X + rect.Width;
