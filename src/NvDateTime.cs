@@ -1,3 +1,7 @@
+/*
+ * Converts between DateTime values and "yyyy-MM-dd" text, and gives the current time of day in
+ * minutes since midnight.
+ */
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -35,8 +39,6 @@ namespace Ralvanex.NextScreen
 		//DATE 型を日時型に変換する。
 		public static DateTime ConvertDateTypeToDateTime(string dateType)
 		{
-			// Converts between DateTime values and "yyyy-MM-dd" text, and gives the current time
-			// of day in minutes since midnight.
 			DateTime result = new DateTime();
 			// Text with no date pattern, or parts that fail to parse or form a valid date, returns
 			// the default DateTime (year 1).
