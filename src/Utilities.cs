@@ -98,10 +98,10 @@ namespace Ralvanex.NextScreen {
 		public static long GetCharMaxLength( Font font, SizeF size ) {
 			// 縦書きフォントは「厵」（縦棒が繰り返しの字）の形に変換されて描画されるため、
 			// 漢字「厵」の描画サイズで最大文字数を計算する
-			string gliphWell4TestChar = "厵";
+			string testChar = "厵";
 
 			// テスト文字の描画サイズ
-			SizeF testSize = GetTextDrawnSize( gliphWell4TestChar, font );
+			SizeF testSize = GetTextDrawnSize( testChar, font );
 
 			long result = 0;
 			if ( size.Width >= size.Height ) {
